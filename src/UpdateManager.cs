@@ -14,7 +14,7 @@ class UpdateManager
 {
     public static async Task<(Version.Difference, Version)> UpdateAvailable()
     {
-        HttpRequest req = await new HttpRequest("https://raw.githubusercontent.com/QuaroLia/SchoolApp/Data/version.txt", false, true).GetStringAsync();
+        HttpRequest req = await new HttpRequest(Environment.GetEnvironmentVariable("SCHOOLAPP_VERSION_URL") ?? "https://raw.githubusercontent.com/QuaroLia/SchoolApp/Data/version.txt", false, true).GetStringAsync();
 
         if (!req.status.requestSuccess)
             return (Version.Difference.none, new Version(Application.version));
@@ -57,13 +57,13 @@ class UpdateManager
 
             using (WebClient client = new())
             {
-                await client.DownloadFileTaskAsync(QuaroLia.githubUrl + "SchoolApp/archive/refs/heads/Data.zip", zipPath);
+                await client.DownloadFileTaskAsync(Environment.GetEnvironmentVariable("SCHOOLAPP_UPDATE_URL") ?? QuaroLia.githubUrl + "SchoolApp/archive/refs/heads/Data.zip", zipPath);
             }
 
             ZipFile.ExtractToDirectory(zipPath, copyPath);
             File.Delete(zipPath);
 
-            File.Move(Path.Combine(copyPath, "SchoolApp-Data"), extractPath);
+            Directory.Move(Path.Combine(copyPath, "SchoolApp-Data"), extractPath);
             Directory.Delete(copyPath);
 
             manager.txt_updateState.text = LanguageManager.SetText("Kopiere Daten", "Copying files");
@@ -122,7 +122,7 @@ class UpdateManager
                                     exceptionMessage = e.Message
                                 }, true);
 
-            File.WriteAllText(@"C:\Users\user\Desktop\test.txt", e.StackTrace);
+            File.WriteAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), "test.txt"), e.StackTrace);
         }
     }
 

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CalculationManager : MonoBehaviour
+{
+    public enum CalculationTypes
+    {
+        None
+    }
+
+    public static CalculationTypes currentCalculationType;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CalendarManager : MonoBehaviour
+{
+    public static System.DateTime lastRefresh;
+}
