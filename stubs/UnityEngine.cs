@@ -162,7 +162,7 @@ namespace UnityEngine
         Transform parentTransform;
 
         public Vector3 position { get; set; }
-        public Transform parent { get => parentTransform; set => SetParent(value); }
+        public Transform parent => parentTransform;
 
         public void SetParent(Transform newParent)
         {
