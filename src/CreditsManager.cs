@@ -12,7 +12,7 @@ public class CreditsManager : MonoBehaviour {
         // leaves the text unset. The short tags are expanded to TextMeshPro rich-text tags, so the
         // file may use <sm>, <uc>, <title> and <sub:>.
         txt_credits.text = System.IO
-            .File.ReadAllText(Application.dataPath + "\\Datenschutzerklärung.txt")
+            .File.ReadAllText(System.IO.Path.Combine(Application.dataPath, "Datenschutzerklärung.txt"))
             .Replace("<sm>", "<smallcaps>")
             .Replace("</sm>", "</smallcaps>")
             .Replace("<uc>", "<uppercase>")

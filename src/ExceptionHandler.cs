@@ -88,10 +88,12 @@ public class ExceptionHandler : MonoBehaviour
         bt_actionOptional.onClick.AddListener(optionalAction);
         if (showProceed)
         {
+            bt_actionProceed.gameObject.SetActive(true);
             bt_actionProceed.onClick.RemoveAllListeners();
-            // The check is on buttonProceed, not actionProceed: with a label but no action, a null
-            // listener is added. The label itself is never written to txt_buttonProceed.
-            if (buttonProceed == null) bt_actionProceed.onClick.AddListener(() => errorScreen.SetActive(false));
+            // Without an action the proceed button closes the pop-up; a given label replaces the
+            // button's text.
+            if (buttonProceed != null) txt_buttonProceed.text = buttonProceed;
+            if (actionProceed == null) bt_actionProceed.onClick.AddListener(() => errorScreen.SetActive(false));
             else bt_actionProceed.onClick.AddListener(actionProceed);
         }
         else bt_actionProceed.gameObject.SetActive(false);

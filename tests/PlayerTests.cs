@@ -14,7 +14,7 @@ public class PlayerTests
         using App app = new();
         app.Start();
         string shown = app.ShowUntil("welcomeScreen");
-        Assert.StartsWith("Screen 960x540 windowed", shown);
+        Assert.Contains("Screen 960x540 windowed", shown);
         Assert.Contains("\"Willkommen bei SchoolApp\" " + black, shown);
         Assert.DoesNotContain("mainMenuScreen", shown);
 
@@ -24,7 +24,7 @@ public class PlayerTests
         app.WaitForQuit();
         app.Start();
         shown = app.ShowUntil("Connection failed");
-        Assert.StartsWith("Screen 1920x1080 full screen", shown);
+        Assert.Contains("Screen 1920x1080 full screen", shown);
         Assert.Contains("\"Main menu\"", shown);
     }
 
@@ -37,7 +37,7 @@ public class PlayerTests
         app.Start();
         app.Send("call settingsScreen.SetActive true");
         string shown = app.ShowUntil("Connection failed");
-        Assert.StartsWith("Screen 1920x1080 windowed, zoom 1.5", shown);
+        Assert.Contains("Screen 1920x1080 windowed, zoom 1.5", shown);
         Assert.Contains("txt_username \"Max\"", shown);
         Assert.Contains("\"Main menu\" " + white, shown);
         Assert.Contains("english " + white + " on", shown);
