@@ -23,9 +23,7 @@ class UpdateManager
 
         Version current = new(Application.version);
 
-        (Version.Difference, Version) diff = (current.Compare(latest), latest);
-
-        return diff;
+        return (current.Compare(latest), latest);
     }
 
     public static async Task DownloadUpdates()
