@@ -5,8 +5,7 @@ public class LanguageManager : MonoBehaviour
 
     public static void SetLanguage(AccountManager.Languages language)
     {
-        Language[] languages = Resources.FindObjectsOfTypeAll<Language>();
-        foreach (Language lan in languages)
+        foreach (Language lan in Resources.FindObjectsOfTypeAll<Language>())
         {
             lan.SetLanguage(language);
         }
