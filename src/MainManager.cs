@@ -144,11 +144,11 @@ public class MainManager : MonoBehaviour {
         LoadCredits();
         foreach (RectTransform obj in Resources.FindObjectsOfTypeAll<RectTransform>())
         {
-            if(obj.tag == "AvailableSoon" && !obj.gameObject.TryGetComponent(out GameobjectDescription comp))
+            if(obj.tag == "AvailableSoon" && !obj.gameObject.TryGetComponent(out GameobjectDescription _))
             {
-                GameobjectDescription d2 = obj.gameObject.AddComponent<GameobjectDescription>();
-                d2.txtDeutsch = "Bald verfügbar";
-                d2.txtEnglisch = "Available soon";
+                GameobjectDescription description = obj.gameObject.AddComponent<GameobjectDescription>();
+                description.txtDeutsch = "Bald verfügbar";
+                description.txtEnglisch = "Available soon";
             }
         }
         _ = UpdateDatetime();
