@@ -20,7 +20,7 @@ public class GameobjectDescription : MonoBehaviour, IPointerEnterHandler
         bool xPosCheck = eventData.position.x < Screen.width / 2;
         bool yPosCheck = eventData.position.y < Screen.height / 2;
 
-        label = Instantiate(Object.FindObjectOfType<MainManager>().descriptionScreen, eventData.position, Quaternion.identity, FindObjectOfType<Canvas>().transform);
+        label = Instantiate(FindObjectOfType<MainManager>().descriptionScreen, eventData.position, Quaternion.identity, FindObjectOfType<Canvas>().transform);
         RectTransform rectTransform = label.GetComponent<RectTransform>();
         
         rectTransform.pivot = new(xPosCheck ? 0 : 1, yPosCheck ? 0 : 1);
